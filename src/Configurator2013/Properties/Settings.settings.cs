@@ -1,0 +1,16 @@
+namespace Configurator2013.Properties {
+    // This class allows you to handle specific events on the settings class:
+    //  The SettingChanging event is raised before a setting's value is changed.
+    //  The PropertyChanged event is raised after a setting's value is changed.
+    //  The SettingsLoaded event is raised after the setting values are loaded.
+    //  The SettingsSaving event is raised before the setting values are saved.
+    public sealed partial class Settings {
+        
+        /// <summary>
+        /// Empty constructor. Attach handlers for the events listed above here when a setting
+        /// change must be handled.
+        /// </summary>
+        public Settings() {
+        }
+    }
+}
