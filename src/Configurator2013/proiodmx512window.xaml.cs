@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using CLUSBDEVINTERFACELib;
 using System.IO.Ports;
 using Microsoft.Win32;
 using System.Windows.Threading;
