@@ -67,6 +67,7 @@ namespace Configurator2013
             // Must run before any input message can reach InitializeInputs or
             // InputMonitorMessageReceived, since both index these dictionaries.
             PopulateIODictionaries();
+            TargetSystemButton.IsEnabled = myProCommander.targetSystemWindow != null;
 
             if (myProCommander.IsSerial == true)
             {
@@ -210,6 +211,14 @@ namespace Configurator2013
         private void InfoButtonClicked(object sender, RoutedEventArgs e)
         {
             myProCommander.SendMessage("!?#");
+        }
+
+        /// <summary>
+        /// The target system window exists only for serial devices; the button is enabled only then.
+        /// </summary>
+        private void TargetSystemButtonClicked(object sender, RoutedEventArgs e)
+        {
+            myProCommander.targetSystemWindow.Show();
         }
 
         private void ConsoleMessageEnterPressed(object sender, KeyEventArgs e)

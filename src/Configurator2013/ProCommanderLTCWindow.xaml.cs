@@ -59,6 +59,7 @@ namespace Configurator2013
                 this.Title = myProCommander.DeviceIPAddress;
             }
             PopulateIODictionaries();
+            TargetSystemButton.IsEnabled = myProCommander.targetSystemWindow != null;
 
             if (myProCommander.IsSerial)
             {
@@ -81,6 +82,7 @@ namespace Configurator2013
             myProCommander.NewShowInfoReceived += NewShowListItemReceived;
             myProCommander.NewInputMonitorInitializeMessageReceived += InitializeInputs;
             myProCommander.NewInputMonitorMessageReceived += InputMonitorMessageReceived;
+            myProCommander.NewTimecodeMessageReceived += TimecodeMessageReceived;
             HardwareNetworkTabControl.IPAddressLostFocusNotify += IPAddressLostFocus;
             HardwareNetworkTabControl.SubnetMaskLostFocusNotify += SubnetMaskLostFocus;
             HardwareNetworkTabControl.Port1LostFocusNotify += Port1LostFocus;
@@ -226,6 +228,14 @@ namespace Configurator2013
         private void InfoButtonClicked(object sender, RoutedEventArgs e)
         {
            myProCommander.SendMessage("!?#");
+        }
+
+        /// <summary>
+        /// The target system window exists only for serial devices; the button is enabled only then.
+        /// </summary>
+        private void TargetSystemButtonClicked(object sender, RoutedEventArgs e)
+        {
+            myProCommander.targetSystemWindow.Show();
         }
 
         /// <summary>
@@ -1030,13 +1040,14 @@ namespace Configurator2013
         }
         
         /// <summary>
-        /// Mapping counts as enabled when either the analog or the digital start channel holds
-        /// anything other than the exact text "OFF". Only both being "OFF" disables it. The four
-        /// mapping boxes are enabled or disabled to match.
+        /// Mapping counts as enabled when the analog start, the digital start or the ease-in
+        /// trigger channel holds anything other than the exact text "OFF". Only all three being
+        /// "OFF" disables it. The four mapping boxes are enabled or disabled to match.
         /// </summary>
         private void CheckDMXMappingEnabled()
         {
-            if (myProCommander.DeviceDMXAnalogStartChannel != "OFF" || myProCommander.DeviceDMXDigitalStartChannel != "OFF")
+            if (myProCommander.DeviceDMXAnalogStartChannel != "OFF" || myProCommander.DeviceDMXDigitalStartChannel != "OFF" ||
+                myProCommander.DeviceDMXEaseInTriggerChannel != "OFF")
             {
                 myProCommander.DeviceDMXMappingEnabled = true;
                 DMXControlsTabControl.EnableDMXMappingCB.IsChecked = true;
