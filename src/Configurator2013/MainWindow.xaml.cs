@@ -107,6 +107,9 @@ namespace Configurator2013
                 if(myGalnolorConfigurator.MyDevices.ContainsKey(deviceName))
                     if (!myGalnolorConfigurator.MyDevices[deviceName].DeviceWindowOpen)
                     {
+                        // Cleared again by the window's closing handler.
+                        myGalnolorConfigurator.MyDevices[deviceName].DeviceWindowOpen = true;
+
                         // Each type string picks one window and cast; a mismatch between
                         // DeviceType and the actual class throws InvalidCastException, and an
                         // unlisted type opens nothing.

@@ -415,7 +415,7 @@ namespace IxmeRio
                 bool deviceExists = false;
                 foreach (string s1 in myDevices.Keys)
                 {
-                    if (s1.Contains(remoteIP))
+                    if (s1.Contains("(" + remoteIP + ")"))
                         deviceExists = true;
                 }
 
@@ -534,14 +534,13 @@ namespace IxmeRio
                         }
 
                     }
-
-                    // The next receive is posted only inside this branch and only while
-                    // scanningFlag is set. After the timer clears the flag, or after a reply from
-                    // an address already listed, no further receive is posted.
-                    if (scanningFlag)
-                        s.BeginReceiveFrom(so.buffer, 0, 1024, 0, ref localep, new AsyncCallback(ReceiveData), so);
                 }
             }
+
+            // The next receive is posted for every reply, listed or not, while scanningFlag is
+            // set. After the timer clears the flag, no further receive is posted.
+            if (scanningFlag)
+                s.BeginReceiveFrom(so.buffer, 0, 1024, 0, ref localep, new AsyncCallback(ReceiveData), so);
         }
 
         private void ScanningFinished(Object source, ElapsedEventArgs e)

@@ -292,7 +292,8 @@ namespace IxmeRio
 
             // Set the data received event
             aSerialPort.DataReceived += new SerialDataReceivedEventHandler(ProcessIncomingSerialMessage);
-            targetSystemWindow = new TargetSystemWindow(this);
+            // The scan builds serial devices on a pool thread; the window is made on the UI thread.
+            Application.Current.Dispatcher.Invoke(new Action(() => { targetSystemWindow = new TargetSystemWindow(this); }));
         }
 
 
@@ -307,11 +308,7 @@ namespace IxmeRio
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(
                 delegate()
                 {
-                    if (NewMessageReceived != null)
-                    {
-                        NewMessageReceived(strContent);
-                    }
-                    ProcessIncomingValueSetting(strContent);
+                    ProcessIncomingMessage(strContent);
                 }
             ));
         }
