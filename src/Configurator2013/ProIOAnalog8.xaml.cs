@@ -70,6 +70,7 @@ namespace Configurator2013
             // change discards unsaved edits.
             myProIO.DeviceValueChanged += new GalnolorDevice.DeviceValueChangedHandler(UpdateDisplayedValues);
             myProIO.NewVariableInfoArray += new GalnolorDevice.NewVariableInfoArrayHandler(ProcessReceivedVariableArray);
+            myProIO.NewVariableTitle += new GalnolorDevice.NewVariableTitleHandler(ProcessReceivedVariableTitle);
             
             //Window Specific
             ProIOHardwareNetworkTabControl.IPAddressLostFocusNotify += new ProIOHardwareNetworkTabControl.IPAddressLostFocusNotifyHandler(IPAddressLostFocus);
@@ -135,6 +136,7 @@ namespace Configurator2013
             PCSerialPortsTabControl.SerialPort3BaudRateChangedNotify += new PCSerialPortsTabControl.SerialPort3BaudRateChangedNotifyHandler(SerialPort3BaudRateChanged);
 
             PCVariablesTabControl.MonitorVariablesCheckedNotify += new PCVariablesTabControl.MonitorVariablesCheckedNotifyHandler(MonitorVariablesChanged);
+            PCVariablesTabControl.LoadVariableTitlesCheckedNotify += new PCVariablesTabControl.LoadVariableTitlesCheckedNotifyHandler(VariableTitlesChecked);
             // The device can close this window through CloseAllWindows. That runs
             // DeviceWindowClosing, which detaches every handler again.
             myProIO.CloseAllWindows += new GalnolorDevice.CloseAllWindowsHandler(CloseThisWindow);
@@ -164,6 +166,7 @@ namespace Configurator2013
             // the constructor, so each -= removes the matching handler.
             myProIO.NewMessageReceived -= new GalnolorDevice.NewMessageReceivedHandler(DisplayReceivedMessage);
             myProIO.NewVariableInfoArray -= new GalnolorDevice.NewVariableInfoArrayHandler(ProcessReceivedVariableArray);
+            myProIO.NewVariableTitle -= new GalnolorDevice.NewVariableTitleHandler(ProcessReceivedVariableTitle);
             myProIO.DeviceValueChanged -= new GalnolorDevice.DeviceValueChangedHandler(UpdateDisplayedValues);
             myProIO.CloseAllWindows -= new GalnolorDevice.CloseAllWindowsHandler(CloseThisWindow);
 
@@ -232,6 +235,7 @@ namespace Configurator2013
             PCVariablesTabControl.MonitorVariablesCheckBox.IsChecked = false;
             MonitorVariablesChanged();
             PCVariablesTabControl.MonitorVariablesCheckedNotify -= new PCVariablesTabControl.MonitorVariablesCheckedNotifyHandler(MonitorVariablesChanged);
+            PCVariablesTabControl.LoadVariableTitlesCheckedNotify -= new PCVariablesTabControl.LoadVariableTitlesCheckedNotifyHandler(VariableTitlesChecked);
         }
         
         public void CloseThisWindow()
@@ -1582,6 +1586,44 @@ namespace Configurator2013
                 }
 
                 variableArrayIndex++;
+            }
+        }
+
+        /// <summary>
+        /// Checking asks the device for its titles, which arrive through ProcessReceivedVariableTitle.
+        /// Unchecking puts all 100 labels back to their default "Variable n:" text.
+        /// </summary>
+        private void VariableTitlesChecked()
+        {
+            if (PCVariablesTabControl.LoadVariableTitlesCheckBox.IsChecked == true)
+            {
+                myProIO.variableTitlesEnabled = true;
+                myProIO.SendGetVariableTitlesCommand();
+            }
+            else
+            {
+                myProIO.variableTitlesEnabled = false;
+                for (int i = 1; i <= 100; i++)
+                {
+                    ((TextBlock)PCVariablesTabControl.VariableGrid.FindName("variable" + i + "Title")).Text = "Variable " + i + ":";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Expects "number,title": "7, Door Open" sets label 7 to "Door Open (7):". Messages without
+        /// a comma, and numbers that name no label (such as "07" or "101"), change nothing.
+        /// </summary>
+        public void ProcessReceivedVariableTitle(string aVariableTitleMessage)
+        {
+            if (aVariableTitleMessage.Contains(","))
+            {
+                string[] splitMessage = aVariableTitleMessage.Split(',');
+                TextBlock titleTextBlock = PCVariablesTabControl.VariableGrid.FindName("variable" + splitMessage[0] + "Title") as TextBlock;
+                if (titleTextBlock != null)
+                {
+                    titleTextBlock.Text = splitMessage[1].Trim() + " (" + splitMessage[0] + "):";
+                }
             }
         }
 

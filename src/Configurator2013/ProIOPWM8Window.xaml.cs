@@ -53,6 +53,7 @@ namespace Configurator2013
             myProIO.NewMessageReceived += DisplayReceivedMessage;
             myProIO.DeviceValueChanged += UpdateDisplayedValues;
             myProIO.NewVariableInfoArray += ProcessReceivedVariableArray;
+            myProIO.NewVariableTitle += ProcessReceivedVariableTitle;
 
             //ProIO Hardware/Network Tab event subscriptions.
             ProIOHardwareNetworkTabControl.IPAddressLostFocusNotify += IPAddressLostFocus;
@@ -113,6 +114,7 @@ namespace Configurator2013
 
             //PC Variables Tab event subscriptions.
             this.PCVariablesTabControl.MonitorVariablesCheckedNotify += MonitorVariablesChanged;
+            this.PCVariablesTabControl.LoadVariableTitlesCheckedNotify += VariableTitlesChecked;
 
             //Device Events
             myProIO.CloseAllWindows += CloseThisWindow;
@@ -147,6 +149,7 @@ namespace Configurator2013
             //Unsubsecribe from events.
             myProIO.NewMessageReceived -= DisplayReceivedMessage;
             myProIO.NewVariableInfoArray -= ProcessReceivedVariableArray;
+            myProIO.NewVariableTitle -= ProcessReceivedVariableTitle;
             myProIO.DeviceValueChanged -= UpdateDisplayedValues;
             myProIO.CloseAllWindows -= CloseThisWindow;
             //ProIO Hardware/Network Tab event subscriptions.
@@ -211,6 +214,7 @@ namespace Configurator2013
             this.PCVariablesTabControl.MonitorVariablesCheckBox.IsChecked = false;
             MonitorVariablesChanged();
             this.PCVariablesTabControl.MonitorVariablesCheckedNotify -= MonitorVariablesChanged;
+            this.PCVariablesTabControl.LoadVariableTitlesCheckedNotify -= VariableTitlesChecked;
         }
         #endregion Window events
 
@@ -1512,6 +1516,44 @@ namespace Configurator2013
                     temp.Text = str;
                 }
                 count++;
+            }
+        }
+
+        /// <summary>
+        /// Checking asks the device for its titles, which arrive through ProcessReceivedVariableTitle.
+        /// Unchecking puts all 100 labels back to their default "Variable n:" text.
+        /// </summary>
+        private void VariableTitlesChecked()
+        {
+            if (PCVariablesTabControl.LoadVariableTitlesCheckBox.IsChecked == true)
+            {
+                myProIO.variableTitlesEnabled = true;
+                myProIO.SendGetVariableTitlesCommand();
+            }
+            else
+            {
+                myProIO.variableTitlesEnabled = false;
+                for (int i = 1; i <= 100; i++)
+                {
+                    ((TextBlock)PCVariablesTabControl.VariableGrid.FindName("variable" + i + "Title")).Text = "Variable " + i + ":";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Expects "number,title": "7, Door Open" sets label 7 to "Door Open (7):". Messages without
+        /// a comma, and numbers that name no label (such as "07" or "101"), change nothing.
+        /// </summary>
+        public void ProcessReceivedVariableTitle(string aVariableTitleMessage)
+        {
+            if (aVariableTitleMessage.Contains(","))
+            {
+                string[] splitMessage = aVariableTitleMessage.Split(',');
+                TextBlock titleTextBlock = PCVariablesTabControl.VariableGrid.FindName("variable" + splitMessage[0] + "Title") as TextBlock;
+                if (titleTextBlock != null)
+                {
+                    titleTextBlock.Text = splitMessage[1].Trim() + " (" + splitMessage[0] + "):";
+                }
             }
         }
         #endregion PC Variables Tab

@@ -73,6 +73,7 @@ namespace Configurator2013
             myProIO.NewMessageReceived += new GalnolorDevice.NewMessageReceivedHandler(DisplayReceivedMessage);
             myProIO.DeviceValueChanged += new GalnolorDevice.DeviceValueChangedHandler(UpdateDisplayedValues);
             myProIO.NewVariableInfoArray += new GalnolorDevice.NewVariableInfoArrayHandler(ProcessReceivedVariableArray);
+            myProIO.NewVariableTitle += new GalnolorDevice.NewVariableTitleHandler(ProcessReceivedVariableTitle);
 
             // Hardware/Network Tab connections
             ProIOHardwareNetworkTabControl.IPAddressLostFocusNotify += new ProIOHardwareNetworkTabControl.IPAddressLostFocusNotifyHandler(IPAddressLostFocus);
@@ -116,6 +117,7 @@ namespace Configurator2013
 
             // PC Variables
             PCVariablesTabControl.MonitorVariablesCheckedNotify += new PCVariablesTabControl.MonitorVariablesCheckedNotifyHandler(MonitorVariablesChanged);
+            PCVariablesTabControl.LoadVariableTitlesCheckedNotify += new PCVariablesTabControl.LoadVariableTitlesCheckedNotifyHandler(VariableTitlesChecked);
 
             // Close window connects
             myProIO.CloseAllWindows += new GalnolorDevice.CloseAllWindowsHandler(CloseThisWindow);
@@ -157,6 +159,7 @@ namespace Configurator2013
             // Remove connections for when changes occur to the device
             myProIO.NewMessageReceived -= new GalnolorDevice.NewMessageReceivedHandler(DisplayReceivedMessage);
             myProIO.NewVariableInfoArray -= new GalnolorDevice.NewVariableInfoArrayHandler(ProcessReceivedVariableArray);
+            myProIO.NewVariableTitle -= new GalnolorDevice.NewVariableTitleHandler(ProcessReceivedVariableTitle);
             myProIO.DeviceValueChanged -= new GalnolorDevice.DeviceValueChangedHandler(UpdateDisplayedValues);
             myProIO.CloseAllWindows -= new GalnolorDevice.CloseAllWindowsHandler(CloseThisWindow);
 
@@ -207,6 +210,7 @@ namespace Configurator2013
             // notify event.
             MonitorVariablesChanged();
             PCVariablesTabControl.MonitorVariablesCheckedNotify -= new PCVariablesTabControl.MonitorVariablesCheckedNotifyHandler(MonitorVariablesChanged);
+            PCVariablesTabControl.LoadVariableTitlesCheckedNotify -= new PCVariablesTabControl.LoadVariableTitlesCheckedNotifyHandler(VariableTitlesChecked);
         }
 
         public void CloseThisWindow()
@@ -1397,6 +1401,44 @@ namespace Configurator2013
                 // i advances even when no TextBlock is found, so each block stays tied to its
                 // array position.
                 i++;
+            }
+        }
+
+        /// <summary>
+        /// Checking asks the device for its titles, which arrive through ProcessReceivedVariableTitle.
+        /// Unchecking puts all 100 labels back to their default "Variable n:" text.
+        /// </summary>
+        private void VariableTitlesChecked()
+        {
+            if (PCVariablesTabControl.LoadVariableTitlesCheckBox.IsChecked == true)
+            {
+                myProIO.variableTitlesEnabled = true;
+                myProIO.SendGetVariableTitlesCommand();
+            }
+            else
+            {
+                myProIO.variableTitlesEnabled = false;
+                for (int i = 1; i <= 100; i++)
+                {
+                    ((TextBlock)PCVariablesTabControl.VariableGrid.FindName("variable" + i + "Title")).Text = "Variable " + i + ":";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Expects "number,title": "7, Door Open" sets label 7 to "Door Open (7):". Messages without
+        /// a comma, and numbers that name no label (such as "07" or "101"), change nothing.
+        /// </summary>
+        public void ProcessReceivedVariableTitle(string aVariableTitleMessage)
+        {
+            if (aVariableTitleMessage.Contains(","))
+            {
+                string[] splitMessage = aVariableTitleMessage.Split(',');
+                TextBlock titleTextBlock = PCVariablesTabControl.VariableGrid.FindName("variable" + splitMessage[0] + "Title") as TextBlock;
+                if (titleTextBlock != null)
+                {
+                    titleTextBlock.Text = splitMessage[1].Trim() + " (" + splitMessage[0] + "):";
+                }
             }
         }
     }

@@ -59,6 +59,7 @@ namespace Configurator2013
             myProIO.NewMessageReceived += new GalnolorDevice.NewMessageReceivedHandler(DisplayReceivedMessage);
             myProIO.DeviceValueChanged += new GalnolorDevice.DeviceValueChangedHandler(UpdateDisplayedValues);
             myProIO.NewVariableInfoArray += new GalnolorDevice.NewVariableInfoArrayHandler(ProcessReceivedVariableArray);
+            myProIO.NewVariableTitle += new GalnolorDevice.NewVariableTitleHandler(ProcessReceivedVariableTitle);
 
             ProIOHardwareNetworkTabControl.IPAddressLostFocusNotify += new ProIOHardwareNetworkTabControl.IPAddressLostFocusNotifyHandler(IPAddressLostFocus);
             ProIOHardwareNetworkTabControl.SubnetMaskLostFocusNotify += new ProIOHardwareNetworkTabControl.SubnetMaskLostFocusNotifyHandler(SubnetMaskLostFocus);
@@ -90,6 +91,7 @@ namespace Configurator2013
             PCSerialPortsTabControl.SerialPort3BaudRateChangedNotify += new PCSerialPortsTabControl.SerialPort3BaudRateChangedNotifyHandler(SerialPort3BaudRateChanged);
 
             PCVariablesTabControl.MonitorVariablesCheckedNotify += new PCVariablesTabControl.MonitorVariablesCheckedNotifyHandler(MonitorVariablesChanged);
+            PCVariablesTabControl.LoadVariableTitlesCheckedNotify += new PCVariablesTabControl.LoadVariableTitlesCheckedNotifyHandler(VariableTitlesChecked);
 
             myProIO.CloseAllWindows += new GalnolorDevice.CloseAllWindowsHandler(CloseThisWindow);
         }
@@ -120,6 +122,7 @@ namespace Configurator2013
             // calling it.
             myProIO.NewMessageReceived -= new GalnolorDevice.NewMessageReceivedHandler(DisplayReceivedMessage);
             myProIO.NewVariableInfoArray -= new GalnolorDevice.NewVariableInfoArrayHandler(ProcessReceivedVariableArray);
+            myProIO.NewVariableTitle -= new GalnolorDevice.NewVariableTitleHandler(ProcessReceivedVariableTitle);
             myProIO.DeviceValueChanged -= new GalnolorDevice.DeviceValueChangedHandler(UpdateDisplayedValues);
 
             myProIO.CloseAllWindows -= new GalnolorDevice.CloseAllWindowsHandler(CloseThisWindow);
@@ -159,6 +162,7 @@ namespace Configurator2013
             PCVariablesTabControl.MonitorVariablesCheckBox.IsChecked = false;
             MonitorVariablesChanged();
             PCVariablesTabControl.MonitorVariablesCheckedNotify -= new PCVariablesTabControl.MonitorVariablesCheckedNotifyHandler(MonitorVariablesChanged);
+            PCVariablesTabControl.LoadVariableTitlesCheckedNotify -= new PCVariablesTabControl.LoadVariableTitlesCheckedNotifyHandler(VariableTitlesChecked);
         }
 
         /// <summary>
@@ -1154,6 +1158,44 @@ namespace Configurator2013
                     variableText.Text = variableString;
                 }
                 index++;
+            }
+        }
+
+        /// <summary>
+        /// Checking asks the device for its titles, which arrive through ProcessReceivedVariableTitle.
+        /// Unchecking puts all 100 labels back to their default "Variable n:" text.
+        /// </summary>
+        private void VariableTitlesChecked()
+        {
+            if (PCVariablesTabControl.LoadVariableTitlesCheckBox.IsChecked == true)
+            {
+                myProIO.variableTitlesEnabled = true;
+                myProIO.SendGetVariableTitlesCommand();
+            }
+            else
+            {
+                myProIO.variableTitlesEnabled = false;
+                for (int i = 1; i <= 100; i++)
+                {
+                    ((TextBlock)PCVariablesTabControl.VariableGrid.FindName("variable" + i + "Title")).Text = "Variable " + i + ":";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Expects "number,title": "7, Door Open" sets label 7 to "Door Open (7):". Messages without
+        /// a comma, and numbers that name no label (such as "07" or "101"), change nothing.
+        /// </summary>
+        public void ProcessReceivedVariableTitle(string aVariableTitleMessage)
+        {
+            if (aVariableTitleMessage.Contains(","))
+            {
+                string[] splitMessage = aVariableTitleMessage.Split(',');
+                TextBlock titleTextBlock = PCVariablesTabControl.VariableGrid.FindName("variable" + splitMessage[0] + "Title") as TextBlock;
+                if (titleTextBlock != null)
+                {
+                    titleTextBlock.Text = splitMessage[1].Trim() + " (" + splitMessage[0] + "):";
+                }
             }
         }
 
