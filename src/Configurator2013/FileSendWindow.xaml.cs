@@ -36,7 +36,7 @@ namespace Configurator2013
         {
             galnolorDevice.DeviceFirmwareUpdateCanceled = true;
             galnolorDevice.FirmwareUpdateReadALine -= new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
-            MessageBox.Show("Firmware update canceled. You must restart the update process and allow it to complete successfully before using the device further.");
+            MessageBox.Show("File send canceled.");
         }
 
         /// <summary>

@@ -1137,7 +1137,7 @@ namespace IxmeRio
                    string line = null;
                    double countLines = 0;
 
-                   while (sendFile.Peek() != -1) 
+                   while (sendFile.Peek() != -1 && deviceFirmwareUpdateCanceled == false) 
                    {
 				             linesLeft--;
 
@@ -1148,8 +1148,19 @@ namespace IxmeRio
                                  SendMessageWithSocket(line, sendFileSocket);
                                  Thread.Sleep(500);
 
-                             Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[]{(countLines / totalLines) * 100}); 
+                             if (FirmwareUpdateReadALine != null)
+                             {
+                                 Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[]{(countLines / totalLines) * 100}); 
+                             }
                         }
+                   if (deviceFirmwareUpdateCanceled == true)
+                   {
+                       SendMessageWithSocket("!lae#", sendFileSocket);
+                       sendFileSocket.Close();
+                       sendFile.Close();
+                       e.Cancel = true;
+                       return;
+                   }
 		          sendFile.Close();
 	        }
         }
@@ -1171,6 +1182,7 @@ namespace IxmeRio
 
 	    private void RemoteSendFileBW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            deviceFirmwareUpdateCanceled = false;
             BackgroundWorker worker = (BackgroundWorker)sender;
             if (!e.Cancelled)
             {
