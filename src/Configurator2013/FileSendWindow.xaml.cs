@@ -28,6 +28,7 @@ namespace Configurator2013
             FileSendProgressBar.Value = 0;
             // Subscribe before starting the send so no progress report raised early is missed.
             galnolorDevice.FirmwareUpdateReadALine += new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
+            this.Closed += (sender, e) => galnolorDevice.FirmwareUpdateReadALine -= new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
             galnolorDevice.InitiateFileSend(fileSendFileDialog);
         }
 

@@ -1190,7 +1190,10 @@ namespace IxmeRio
     			RemoteSendFileInfoObject sendFileInfo = (RemoteSendFileInfoObject)e.Result;
                 Socket sendFileSocket = sendFileInfo.theSendFileSocket;
 
+                if (FirmwareUpdateReadALine != null)
+                {
     				Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[]{101}); 
+                }
 
                     SendMessageWithSocket("!lae#", sendFileSocket);
                     sendFileSocket.Close();
