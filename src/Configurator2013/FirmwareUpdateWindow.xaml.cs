@@ -29,7 +29,14 @@ namespace Configurator2013
             FirmwareUpdateProgressBar.Value = 0;
             galnolorDevice.FirmwareUpdateReadALine += new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
             galnolorDevice.FirmwareUpdateFailed += new IxmeRio.GalnolorDevice.FirmwareUpdateFailedHandler(FirmwareUpdateFailed);
+            this.Closed += new System.EventHandler(WindowClosed);
             galnolorDevice.InitiateFirmwareUpdate(firmwareFileDialog);
+        }
+
+        private void WindowClosed(object sender, System.EventArgs e)
+        {
+            galnolorDevice.FirmwareUpdateReadALine -= new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
+            galnolorDevice.FirmwareUpdateFailed -= new IxmeRio.GalnolorDevice.FirmwareUpdateFailedHandler(FirmwareUpdateFailed);
         }
 
 
