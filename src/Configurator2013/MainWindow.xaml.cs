@@ -225,10 +225,10 @@ namespace Configurator2013
         /// </summary>
         object GetElementFromPoint(ListBox box, Point point)
         {
-            // InputHitTest returns null over empty space; the loop then asks about null.
+            // InputHitTest returns null over empty space; the loop then ends at once.
             UIElement element = (UIElement)box.InputHitTest(point);
 
-            while (element != box)
+            while (element != null && element != box)
             {
                 object item = box.ItemContainerGenerator.ItemFromContainer(element);
                 if (!item.Equals(DependencyProperty.UnsetValue))
