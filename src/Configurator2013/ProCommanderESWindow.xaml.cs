@@ -502,7 +502,7 @@ namespace Configurator2013
             }
 
             // A command is queued only when the box differs from the device value. Setting the box
-            // back to the device value leaves any earlier queued entry in place.
+            // back to the device value drops any earlier queued entry.
             if (HardwareNetworkTabControl.Port1TextBox.Text != myProCommander.DevicePort1)
             {
                 if (deviceValueChangeQueue.ContainsKey("PortOne") == true)
@@ -513,6 +513,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("PortOne", "!spo1" + this.HardwareNetworkTabControl.Port1TextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
             }
         }
 
@@ -550,6 +554,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortTwo", "!spo2" + this.HardwareNetworkTabControl.Port2TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
+            }
         }
 
         /// <summary>
@@ -586,10 +594,14 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortThree", "!spo3" + this.HardwareNetworkTabControl.Port3TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
+            }
         }
 
         /// <summary>
-        /// Runs only when the text differs from the device address. A valid IPv4 string queues
+        /// Text equal to the device address drops any pending IP change. A valid IPv4 string queues
         /// "!sip&lt;address&gt;#". Anything else restores the device address and drops any pending
         /// IP change. Exceptions are swallowed, so a failure leaves the queue as it was.
         /// </summary>
@@ -618,6 +630,10 @@ namespace Configurator2013
                             deviceValueChangeQueue.Remove("IPAddress");
                         }
                     }
+                }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
                 }
             }
             catch
@@ -658,6 +674,11 @@ namespace Configurator2013
                             ConsoleLogBox.Text += "\n>cleared";
                         }
                     }
+                }
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    ConsoleLogBox.Text += "\n>cleared";
                 }
             }
             catch
