@@ -287,6 +287,10 @@ namespace Configurator2013
                         }
                     }
                 }
+                else if (deviceValueChangeQueue.ContainsKey("IPAddress"))
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
+                }
             }
             catch { }
         }
@@ -325,6 +329,11 @@ namespace Configurator2013
                         }
                     }
                 } 
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    ConsoleLogBox.Text += "\n" + ">" + "cleared";
+                }
             }
             catch { }
         }
@@ -367,6 +376,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortOne", "!spo1" + ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
+            }
 
         }
 
@@ -404,6 +417,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortTwo", "!spo2" + ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
+            }
         }
 
         /// <summary>
@@ -439,6 +456,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("PortThree", "!spo3" + ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
             }
         }
 
@@ -476,6 +497,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("SubDeviceID", "!ssi" + ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("SubDeviceID");
             }
         }
 
