@@ -466,7 +466,7 @@ namespace Configurator2013
         {
             try
             {
-                // Acts only when the box differs from the stored address. Text that passes IsIPv4
+                // A box matching the stored address drops any pending change. Text that passes IsIPv4
                 // is queued as "!sip<address>#". Anything else reverts the box and drops any
                 // pending address change. Exceptions raised inside are caught and discarded.
                 if (ProIOHardwareNetworkTabControl.IPAddressTextBox.Text != myProIO.DeviceIPAddress)
@@ -495,6 +495,10 @@ namespace Configurator2013
                             deviceValueChangeQueue.Remove("IPAddress");
                         }
                     }
+                }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
                 }
             }
             catch
@@ -534,6 +538,11 @@ namespace Configurator2013
                             ConsoleLogBox.Text += "\n>cleared";
                         }
                     }
+                }
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    ConsoleLogBox.Text += "\n>cleared";
                 }
             }
             catch
@@ -585,6 +594,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortOne", "!spo1" + ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
+            }
         }
 
         private void Port2LostFocus()
@@ -621,6 +634,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortTwo", "!spo2" + ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
+            }
         }
 
         private void Port3LostFocus()
@@ -655,6 +672,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("PortThree", "!spo3" + ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
             }
         }
 
@@ -693,6 +714,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("SubDeviceID", "!ssi" + ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("SubDeviceID");
             }
         }
 
