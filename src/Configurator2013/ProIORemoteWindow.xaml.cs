@@ -425,8 +425,8 @@ namespace Configurator2013
 			// point.
 			try
 			{
-				// Nothing happens while the box still holds the device value. An address rejected
-				// by IsIPv4 reverts the box and withdraws any queued change.
+				// While the box holds the device value, any queued change is withdrawn. An address
+				// rejected by IsIPv4 reverts the box and withdraws any queued change.
 				if (this.ProIOHardwareNetworkTabControl.IPAddressTextBox.Text != myProIO.DeviceIPAddress)
 				{
 					if (myProIO.IsIPv4(this.ProIOHardwareNetworkTabControl.IPAddressTextBox.Text) == true)
@@ -448,6 +448,10 @@ namespace Configurator2013
 							deviceValueChangeQueue.Remove("IPAddress");
 						}
 					}
+				}
+				else
+				{
+					deviceValueChangeQueue.Remove("IPAddress");
 				}
 			}
 			catch {}
@@ -483,6 +487,11 @@ namespace Configurator2013
 							ConsoleLogBox.Text = ConsoleLogBox.Text + "\n>cleared";
 						}
 					}
+				}
+				else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+				{
+					deviceValueChangeQueue.Remove("SubnetMask");
+					ConsoleLogBox.Text = ConsoleLogBox.Text + "\n>cleared";
 				}
 			}
 			catch {}        	
@@ -523,6 +532,10 @@ namespace Configurator2013
 					deviceValueChangeQueue.Add("PortOne", "!spo1" + this.ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#");
 				}
 			}
+			else
+			{
+				deviceValueChangeQueue.Remove("PortOne");
+			}
         }
         
         private void Port2LostFocus()
@@ -556,6 +569,10 @@ namespace Configurator2013
 				{
 					deviceValueChangeQueue.Add("PortTwo", "!spo2" + this.ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#");
 				}
+			}
+			else
+			{
+				deviceValueChangeQueue.Remove("PortTwo");
 			}
         }
         
@@ -591,6 +608,10 @@ namespace Configurator2013
 					deviceValueChangeQueue.Add("PortThree", "!spo3" + this.ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#");
 				}
 			}        	
+			else
+			{
+				deviceValueChangeQueue.Remove("PortThree");
+			}
         }
         
         private void SubDeviceIDLostFocus()
@@ -625,6 +646,10 @@ namespace Configurator2013
 					deviceValueChangeQueue.Add("SubDeviceID", "!ssi" + this.ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#");
 				}
 			}         	
+			else
+			{
+				deviceValueChangeQueue.Remove("SubDeviceID");
+			}
         }
         
         private void DaisyChainBaudRateChanged(string newBaudRate)
