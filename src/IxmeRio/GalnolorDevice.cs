@@ -798,6 +798,10 @@ namespace IxmeRio
                         }	
                         else
                         {
+                            if (FirmwareUpdateFailed != null)
+                            {
+                                Application.Current.Dispatcher.Invoke(FirmwareUpdateFailed, new Object[]{});
+                            }
                             firmwareUpdateSocket.Close();
                             client.Close();
                             firmwareUpdateFile.Close();
@@ -1049,6 +1053,10 @@ namespace IxmeRio
                                 }
                                 else
                                 {
+                                    if (FirmwareUpdateFailed != null)
+                                    {
+                                        Application.Current.Dispatcher.Invoke(FirmwareUpdateFailed, new Object[]{});
+                                    }
                                     firmwareUpdateSocket.Close();
                                     if (client != null)
                                     {
@@ -1244,6 +1252,15 @@ namespace IxmeRio
                 }
                 catch (System.Exception)
                 {
+                    // Keep listening after a failed receive
+                    try
+                    {
+                        s.BeginReceiveFrom(so.buffer, 0, StateObject.BufferSize, SocketFlags.None, 
+                                            ref receiveRemoteEP, new AsyncCallback(DeviceReceiveData), so);  
+                    }
+                    catch (System.Exception)
+                    {
+                    }
                 }
 
                 if (read > 0)
@@ -1331,7 +1348,14 @@ namespace IxmeRio
             EndPoint receiveRemoteEP = (EndPoint)receiveEndpoint;
 
             //Read data
-            int read = s.EndReceiveFrom(asyncResult, ref receiveRemoteEP);
+            int read = 0;
+            try
+            {
+                read = s.EndReceiveFrom(asyncResult, ref receiveRemoteEP);
+            }
+            catch (System.Exception)
+            {
+            }
 
 
             if (variableScanEnabled && read > 0)
