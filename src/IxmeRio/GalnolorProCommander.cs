@@ -536,7 +536,17 @@ namespace IxmeRio
             if (ShouldKeepListening)
             {
                 // Complete the BeginReceiveFrom () asynchronous call.
-                int _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+                int _num_bytes_received;
+                try
+                {
+                    _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+                }
+                catch (SocketException)
+                {
+                    // The unit was unreachable for an earlier send; keep listening for later replies.
+                    workSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEndpoint, new AsyncCallback(ReceiveShowStatusData), state);
+                    return;
+                }
 
                 // The next receive is posted only after a non-empty datagram. After a zero-length
                 // one, this listener receives nothing more.
@@ -577,7 +587,17 @@ namespace IxmeRio
             if (ShouldKeepListening)
             {
                 // Complete the BeginReceiveFrom () asynchronous call.
-                int _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+                int _num_bytes_received;
+                try
+                {
+                    _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+                }
+                catch (SocketException)
+                {
+                    // The unit was unreachable for an earlier send; keep listening for later replies.
+                    workSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEndpoint, new AsyncCallback(ReceiveShowInfoData), state);
+                    return;
+                }
 
                 if (_num_bytes_received > 0)
                 {
@@ -613,8 +633,32 @@ namespace IxmeRio
             IPEndPoint ipEndpoint = new IPEndPoint(IPAddress.Any, 0);
             EndPoint remoteEndpoint = (EndPoint)ipEndpoint;
 
-            // Complete the BeginReceiveFrom () asynchronous call.
-            int _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+            int _num_bytes_received;
+            try
+            {
+                // Complete the BeginReceiveFrom () asynchronous call.
+                _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+            }
+            catch (SocketException ex) when (ex.SocketErrorCode == SocketError.ConnectionReset)
+            {
+                // The unit was unreachable for an earlier send; keep listening for later replies.
+                try
+                {
+                    workSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEndpoint, new AsyncCallback(ReceiveInputMonitorData), state);
+                }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+                return;
+            }
+            catch (SocketException)
+            {
+                return;
+            }
+            catch (ObjectDisposedException)
+            {
+                // The socket was closed while a receive was pending.
+                return;
+            }
 
             if (_num_bytes_received > 0)
             {
@@ -655,7 +699,20 @@ namespace IxmeRio
             EndPoint remoteEndpoint = (EndPoint)ipEndpoint;
 
             // Complete the BeginReceiveFrom () asynchronous call.
-            int _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+            int _num_bytes_received;
+            try
+            {
+                _num_bytes_received = workSocket.EndReceiveFrom(asyncResult, ref remoteEndpoint);
+            }
+            catch (SocketException)
+            {
+                // The unit was unreachable for an earlier send; keep listening for later replies.
+                if (timecodeEnabled == true)
+                {
+                    workSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEndpoint, new AsyncCallback(ReceiveTimecodeData), state);
+                }
+                return;
+            }
 
             if (_num_bytes_received > 0)
             {
