@@ -694,7 +694,15 @@ namespace IxmeRio
             if (ShouldKeepListening == true)
             {
                 int numBytesRead;
-                numBytesRead = recvSocket.EndReceiveFrom(asyncResult, ref senderEndPoint);
+                try
+                {
+                    numBytesRead = recvSocket.EndReceiveFrom(asyncResult, ref senderEndPoint);
+                }
+                catch (SocketException)
+                {
+                    recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowStatusData), state);
+                    return;
+                }
                 // A zero-byte datagram also ends the loop, because the receive is posted again
                 // only inside this branch.
                 if (numBytesRead > 0)
@@ -750,7 +758,15 @@ namespace IxmeRio
             if (ShouldKeepListening == true)
             {
                 int numBytesRead;
-                numBytesRead = recvSocket.EndReceiveFrom(asyncResult, ref senderEndPoint);
+                try
+                {
+                    numBytesRead = recvSocket.EndReceiveFrom(asyncResult, ref senderEndPoint);
+                }
+                catch (SocketException)
+                {
+                    recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowInfoData), state);
+                    return;
+                }
                 if (numBytesRead > 0)
                 {
                     String strContent = Encoding.ASCII.GetString(state.buffer, 0, numBytesRead);
@@ -797,7 +813,16 @@ namespace IxmeRio
 
             // This loop checks no ShouldKeepListening flag. It keeps re-posting until a zero-byte
             // read.
-            int numBytesRead = recvSocket.EndReceiveFrom(asyncResult, ref senderEndPoint);
+            int numBytesRead;
+            try
+            {
+                numBytesRead = recvSocket.EndReceiveFrom(asyncResult, ref senderEndPoint);
+            }
+            catch (SocketException)
+            {
+                recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveInputMonitorData), state);
+                return;
+            }
             if (numBytesRead > 0)
             {
                 String strContent = Encoding.ASCII.GetString(state.buffer, 0, numBytesRead);
