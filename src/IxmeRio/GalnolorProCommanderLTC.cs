@@ -634,7 +634,17 @@ namespace IxmeRio
 		    // re-armed, so this socket's receive loop stops for good.
 		    if(ShouldKeepListening)
 		    {
-			    int bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+			    int bytesRead;
+			    try
+			    {
+			        bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+			    }
+			    catch (SocketException)
+			    {
+			        // An unreachable reply fails only this receive, so listening continues.
+			        socket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowStatusData, state);
+			        return;
+			    }
 			    // A zero-length datagram also ends the loop, because the re-arm happens only
 			    // inside this branch.
 			    if (bytesRead > 0) 
@@ -677,7 +687,17 @@ namespace IxmeRio
 		    EndPoint endPoint = ipEndPoint;
 		    if(ShouldKeepListening)
 		    {
-			    int bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+			    int bytesRead;
+			    try
+			    {
+			        bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+			    }
+			    catch (SocketException)
+			    {
+			        // An unreachable reply fails only this receive, so listening continues.
+			        socket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowInfoData, state);
+			        return;
+			    }
 			    if (bytesRead > 0) 
 			    { 
 			        var strContent = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);   
@@ -715,7 +735,17 @@ namespace IxmeRio
 		    EndPoint endPoint = ipEndPoint;
 		    // Unlike the show-status and show-info loops, this loop does not check
 		    // ShouldKeepListening. It keeps running as long as non-empty datagrams arrive.
-		    int bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+		    int bytesRead;
+		    try
+		    {
+		        bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+		    }
+		    catch (SocketException)
+		    {
+		        // An unreachable reply fails only this receive, so listening continues.
+		        deviceInputMonitorSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, state);
+		        return;
+		    }
 		    if (bytesRead > 0) 
 		    { 
 		        var strContent = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);   
@@ -754,7 +784,20 @@ namespace IxmeRio
 		    IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Any, 0);
 
 		    EndPoint endPoint = ipEndPoint;
-		    int bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+		    int bytesRead;
+		    try
+		    {
+		        bytesRead = socket.EndReceiveFrom(asyncResult, ref endPoint);
+		    }
+		    catch (SocketException)
+		    {
+		        // An unreachable reply fails only this receive, so listening continues.
+		        if (timecodeEnabled)
+		        {
+		            deviceTimecodeSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveTimecodeData, state);
+		        }
+		        return;
+		    }
 		    if (bytesRead > 0) 
 		    { 
 		        var strContent = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);   
@@ -846,7 +889,7 @@ namespace IxmeRio
 
 		private void ProcessTimecodeMessage(string aMessage)
 		{
-			if(aMessage.StartsWith("TC="))
+			if(aMessage.StartsWith("TC=") && aMessage.Length >= 5)
 			{
 				if (NewTimecodeMessageReceived != null)
 				{
