@@ -936,7 +936,16 @@ namespace IxmeRio
             // not re-armed, so this socket stops listening for good.
             if (ShouldKeepListening)
             {
-                int bytesRead = sock.EndReceiveFrom(asyncResult, ref ep);
+                int bytesRead;
+                try
+                {
+                    bytesRead = sock.EndReceiveFrom(asyncResult, ref ep);
+                }
+                catch (SocketException)
+                {
+                    sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), state);
+                    return;
+                }
                 // A zero-byte datagram ends the loop because BeginReceiveFrom is not called again.
                 // After that the socket receives nothing more until a new listen is started.
                 if (bytesRead > 0)
@@ -975,7 +984,16 @@ namespace IxmeRio
 
             if (ShouldKeepListening)
             {
-                int bytesRead = sock.EndReceiveFrom(asyncResult, ref ep);
+                int bytesRead;
+                try
+                {
+                    bytesRead = sock.EndReceiveFrom(asyncResult, ref ep);
+                }
+                catch (SocketException)
+                {
+                    sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), state);
+                    return;
+                }
                 if (bytesRead > 0)
                 {
                     string str = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);
@@ -1006,7 +1024,16 @@ namespace IxmeRio
 
             // Unlike the show status and show info receivers, this one does not check
             // ShouldKeepListening, so it keeps re-arming for as long as datagrams arrive.
-            int bytesRead = sock.EndReceiveFrom(asyncResult, ref ep);
+            int bytesRead;
+            try
+            {
+                bytesRead = sock.EndReceiveFrom(asyncResult, ref ep);
+            }
+            catch (SocketException)
+            {
+                sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), state);
+                return;
+            }
             if (bytesRead > 0)
             {
                 string str = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);
