@@ -625,7 +625,14 @@ namespace IxmeRio {
             // Once ShouldKeepListening is false, EndReceiveFrom is skipped and no new receive is
             // posted. This loop then ends for good, even if the flag is set again later.
             if (ShouldKeepListening) {
-                int bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+                int bytesRead;
+                try {
+                    bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+                } catch (SocketException) {
+                    // A reset reported for an earlier send does not end the receive loop.
+                    handler.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, 0, ref epSender, new AsyncCallback(ReceiveShowStatusData), state);
+                    return;
+                }
                 // A datagram that yields zero bytes also ends the loop, because the next receive
                 // is only posted inside this branch.
                 if (bytesRead > 0) {
@@ -666,7 +673,14 @@ namespace IxmeRio {
             EndPoint epSender = (EndPoint)ipeSender;
 
             if (ShouldKeepListening) {
-                int bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+                int bytesRead;
+                try {
+                    bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+                } catch (SocketException) {
+                    // A reset reported for an earlier send does not end the receive loop.
+                    handler.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, 0, ref epSender, new AsyncCallback(ReceiveShowInfoData), state);
+                    return;
+                }
                 if (bytesRead > 0) {
                     string dataReceived = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);
                     string remoteAddress = string.Format("{0}", ((IPEndPoint)epSender).Address);
@@ -703,7 +717,14 @@ namespace IxmeRio {
 
             // Unlike the show status and show info handlers, this one does not check
             // ShouldKeepListening, so it keeps receiving for the life of the socket.
-            int bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+            int bytesRead;
+            try {
+                bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+            } catch (SocketException) {
+                // A reset reported for an earlier send does not end the receive loop.
+                handler.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, 0, ref epSender, new AsyncCallback(ReceiveInputMonitorData), state);
+                return;
+            }
             if (bytesRead > 0) {
                 String dataReceived = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);
                 String remoteAddress = String.Format("{0}", ((IPEndPoint)epSender).Address);
@@ -747,7 +768,16 @@ namespace IxmeRio {
             IPEndPoint ipeSender = new IPEndPoint(IPAddress.Any, 0);
             EndPoint epSender = (EndPoint)ipeSender;
 
-            int bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+            int bytesRead;
+            try {
+                bytesRead = handler.EndReceiveFrom(asyncResult, ref epSender);
+            } catch (SocketException) {
+                // A reset reported for an earlier send does not end the receive loop.
+                if (timecodeEnabled) {
+                    handler.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, 0, ref epSender, new AsyncCallback(ReceiveTimecodeData), state);
+                }
+                return;
+            }
             if (bytesRead > 0) {
                 String dataReceived = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);
                 String remoteAddress = String.Format("{0}", ((IPEndPoint)epSender).Address);
@@ -821,11 +851,11 @@ namespace IxmeRio {
         /// Messages that do not start with "TC=" are ignored.
         /// </summary>
         private void ProcessTimecodeMessage(String aMessage) {
-            if (aMessage.StartsWith("TC=")) {
+            if (aMessage.StartsWith("TC=") && aMessage.Length >= 5) {
                 if (NewTimecodeMessageReceived!=null) {
                     // Drops the first five characters, not just the three of "TC=", so the two
-                    // characters after the '=' are discarded too. Shorter messages such as "TC=1"
-                    // make Remove throw.
+                    // characters after the '=' are discarded too. The length check above keeps
+                    // shorter messages such as "TC=1" from making Remove throw.
                     String timecode = aMessage.Remove(0, 5);
                     NewTimecodeMessageReceived(timecode);
                 }
