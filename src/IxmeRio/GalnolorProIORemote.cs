@@ -259,8 +259,32 @@ namespace IxmeRio
             EndPoint remoteEndPoint = (EndPoint)remoteEnd;
 
             // Each datagram is read into the shared buffer, up to StateObject.BufferSize bytes.
-            // EndReceiveFrom throws if the socket has been closed, and nothing here catches it.
-            int readBytes = socket.EndReceiveFrom(asyncResult, ref remoteEndPoint);
+            // EndReceiveFrom throws if the socket has been closed, which ends the receive loop.
+            int readBytes;
+            try
+            {
+                readBytes = socket.EndReceiveFrom(asyncResult, ref remoteEndPoint);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
+            catch (SocketException)
+            {
+                // A reset reported for an earlier send does not end the receive loop.
+                try
+                {
+                    socket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, 0,
+                        ref remoteEndPoint, new AsyncCallback(ReceiveInputMonitorData), state);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+                catch (SocketException)
+                {
+                }
+                return;
+            }
 
             String strContent;
 
