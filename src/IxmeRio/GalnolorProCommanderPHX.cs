@@ -475,7 +475,17 @@ namespace IxmeRio
             {
                 // remoteEP is filled in with the sender's address but is not used to filter
                 // messages; a datagram from any source is processed.
-                int fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+                int fromLength;
+                try
+                {
+                    fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+                }
+                catch (SocketException)
+                {
+                    // A reset reported for an earlier send does not end the receive loop.
+                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), (object)state);
+                    return;
+                }
                 if (fromLength > 0)
                 {
                     // The text is copied out of the buffer before the receive is re-armed, so the
@@ -516,7 +526,17 @@ namespace IxmeRio
             // Same rule as for show status: after ShouldKeepListening turns false, this loop ends.
             if (this.ShouldKeepListening)
             {
-                int fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+                int fromLength;
+                try
+                {
+                    fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+                }
+                catch (SocketException)
+                {
+                    // A reset reported for an earlier send does not end the receive loop.
+                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), (object)state);
+                    return;
+                }
                 if (fromLength > 0)
                 {
                     string strContent = Encoding.ASCII.GetString(state.buffer, 0, fromLength);
@@ -551,8 +571,18 @@ namespace IxmeRio
             EndPoint remoteEP = (EndPoint)aLocalIPEndpoint;
 
             // Unlike the show sockets, this loop does not check ShouldKeepListening, so it keeps
-            // running until an empty datagram arrives or an exception is thrown.
-            int fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+            // running until an empty datagram arrives.
+            int fromLength;
+            try
+            {
+                fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+            }
+            catch (SocketException)
+            {
+                // A reset reported for an earlier send does not end the receive loop.
+                s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), (object)state);
+                return;
+            }
             if (fromLength > 0)
             {
                 string strContent = Encoding.ASCII.GetString(state.buffer, 0, fromLength);
@@ -591,7 +621,17 @@ namespace IxmeRio
             IPEndPoint aLocalIPEndpoint = new IPEndPoint(IPAddress.Any, 0);
             EndPoint remoteEP = (EndPoint)aLocalIPEndpoint;
 
-            int fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+            int fromLength;
+            try
+            {
+                fromLength = s.EndReceiveFrom(asyncResult, ref remoteEP);
+            }
+            catch (SocketException)
+            {
+                // A reset reported for an earlier send does not end the receive loop.
+                if (this.timecodeEnabled) { s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), (object)state); }
+                return;
+            }
             if (fromLength > 0)
             {
                 string strContent = Encoding.ASCII.GetString(state.buffer, 0, fromLength);
@@ -681,7 +721,7 @@ namespace IxmeRio
         {
             // - Time code message is in the format: TC=hours:mins:secs:frames
 
-            if (aMessage.StartsWith("TC="))
+            if (aMessage.StartsWith("TC=") && aMessage.Length >= 5)
             {
                 if (this.NewTimecodeMessageReceived != null)
                 {
