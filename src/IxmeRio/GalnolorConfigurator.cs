@@ -403,7 +403,15 @@ namespace IxmeRio
             EndPoint localep = (EndPoint)localipep;
 
             // The sender's address is filled into localep, and it becomes remoteIP below.
-            int read = s.EndReceiveFrom(asyncResult, ref localep);
+            // A reset reported for an earlier query reads as nothing, and listening goes on below.
+            int read = 0;
+            try
+            {
+                read = s.EndReceiveFrom(asyncResult, ref localep);
+            }
+            catch (SocketException)
+            {
+            }
 
             if (read > 0)
             {
