@@ -618,6 +618,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortOne", "!spo1" + HardwareNetworkTabControl.Port1TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
+            }
             
         }
 
@@ -654,6 +658,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("PortTwo", "!spo2" + HardwareNetworkTabControl.Port2TextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
             }
         }
 
@@ -692,12 +700,16 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortThree", "!spo3" + HardwareNetworkTabControl.Port3TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
+            }
         }
 
         /// <summary>
-        /// Text equal to the device value changes nothing. Text that passes IsIPv4 is queued as
-        /// "!sip&lt;address&gt;#". Anything else is replaced by the device value, and any pending
-        /// IP entry is removed so an earlier valid edit is not sent.
+        /// Text equal to the device value drops any pending IP entry. Text that passes IsIPv4 is
+        /// queued as "!sip&lt;address&gt;#". Anything else is replaced by the device value, and any
+        /// pending IP entry is removed so an earlier valid edit is not sent.
         /// </summary>
         private void IPAddressLostFocus()
         {
@@ -724,6 +736,10 @@ namespace Configurator2013
                             deviceValueChangeQueue.Remove("IPAddress");
                         }
                     }
+                }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
                 }
             }
             catch
@@ -765,6 +781,11 @@ namespace Configurator2013
                             ConsoleLogBox.Text += "\n>cleared";
                         }
                     }
+                }
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    ConsoleLogBox.Text += "\n>cleared";
                 }
             }
             catch
