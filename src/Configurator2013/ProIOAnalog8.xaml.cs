@@ -566,6 +566,10 @@ namespace Configurator2013
                         //don't turn on the save yet because it's still not valid
                     }
                 }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
+                }
             }
             catch
             {
@@ -608,6 +612,11 @@ namespace Configurator2013
                         //don't turn on the save yet because it's still not valid
                     }
                 }
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    ConsoleLogBox.Text += "\n>cleared";
+                }
             }
             catch
             {
@@ -639,7 +648,7 @@ namespace Configurator2013
             }
 
             // Queued only when the text differs from the stored port. A value reverted to the
-            // device value queues nothing.
+            // device value drops any queued entry.
             if (ProIOHardwareNetworkTabControl.Port1TextBox.Text != myProIO.DevicePort1)
             {
 
@@ -652,6 +661,10 @@ namespace Configurator2013
 
                     deviceValueChangeQueue.Add("PortOne", "!spo1" + ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
             }
         }
 
@@ -690,6 +703,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortTwo", "!spo2" + ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#");
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
+            }
         }
 
         private void Port3LostFocus()
@@ -726,6 +743,10 @@ namespace Configurator2013
 
                     deviceValueChangeQueue.Add("PortThree", "!spo3" + ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
             }
         }
 
@@ -765,6 +786,10 @@ namespace Configurator2013
 
                     deviceValueChangeQueue.Add("SubDeviceID", "!ssi" + ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#");
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("SubDeviceID");
             }
         }
 
