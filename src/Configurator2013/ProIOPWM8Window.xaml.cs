@@ -501,7 +501,7 @@ namespace Configurator2013
 
         #region Hardware/Network Tab (lost focus events)
         /// <summary>
-        /// An unchanged address leaves any existing queue entry in place. An invalid address
+        /// An unchanged address drops any existing queue entry. An invalid address
         /// restores the device value and drops the queued entry. Any exception is swallowed and
         /// nothing further is done.
         /// </summary>
@@ -536,6 +536,10 @@ namespace Configurator2013
                             deviceValueChangeQueue.Remove("IPAddress");
                         }
                     }
+                }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
                 }
             }
             catch
@@ -578,6 +582,11 @@ namespace Configurator2013
                         }
                     }
                 }
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    this.ConsoleLogBox.Text += ("\n>cleared");
+                }
             }
             catch
             {
@@ -609,7 +618,7 @@ namespace Configurator2013
             }
 
             // The comparison runs on the clamped text. A value equal to the device's is not
-            // queued, but an entry queued earlier for this port is not removed.
+            // queued, and an entry queued earlier for this port is removed.
             if (this.ProIOHardwareNetworkTabControl.Port1TextBox.Text != myProIO.DevicePort1)
             {
                 if (deviceValueChangeQueue.ContainsKey("PortOne"))
@@ -620,6 +629,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("PortOne", ("!spo1" + this.ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#"));
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
             }
         }
 
@@ -658,6 +671,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortTwo", ("!spo2" + this.ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#"));
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
+            }
         }
 
 
@@ -695,6 +712,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortThree", ("!spo3" + this.ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#"));
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
+            }
         }
 
 
@@ -731,6 +752,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("SubDeviceID", ("!ssi" + this.ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#"));
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("SubDeviceID");
             }
         }
 
