@@ -459,6 +459,10 @@ namespace Configurator2013
                         if (deviceValueChangeQueue.ContainsKey("IPAddress")) { deviceValueChangeQueue.Remove("IPAddress"); }
                     }
                 }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
+                }
             }
             catch { }
         }
@@ -479,7 +483,7 @@ namespace Configurator2013
                         ProIOHardwareNetworkTabControl.SubnetMaskTextBox.Text = myProIO.DeviceSubnetMask;
                         if (deviceValueChangeQueue.ContainsKey("SubnetMask")) { deviceValueChangeQueue.Remove("SubnetMask"); ConsoleLogBox.Text += "\n>cleared"; }
                     }
-                }
+                } else if (deviceValueChangeQueue.ContainsKey("SubnetMask")) { deviceValueChangeQueue.Remove("SubnetMask"); ConsoleLogBox.Text += "\n>cleared"; }
             }
             catch { }
         }
@@ -503,11 +507,15 @@ namespace Configurator2013
                 ProIOHardwareNetworkTabControl.Port1TextBox.Text = myProIO.DevicePort1;
             }
             // The comparison runs after clamping or reverting, so a value put back to the model's
-            // text is not queued. An existing entry is left in place, though.
+            // text is not queued, and an existing entry is removed.
             if (ProIOHardwareNetworkTabControl.Port1TextBox.Text != myProIO.DevicePort1)
             {
                 if (deviceValueChangeQueue.ContainsKey("PortOne")) { deviceValueChangeQueue["PortOne"] = "!spo1" + ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#"; }
                 else { deviceValueChangeQueue.Add("PortOne", "!spo1" + ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#"); }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
             }
         }
 
@@ -529,6 +537,10 @@ namespace Configurator2013
                 if (deviceValueChangeQueue.ContainsKey("PortTwo")) { deviceValueChangeQueue["PortTwo"] = "!spo2" + ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#"; }
                 else { deviceValueChangeQueue.Add("PortTwo", "!spo2" + ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#"); }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
+            }
         }
 
         private void Port3LostFocus()
@@ -549,6 +561,10 @@ namespace Configurator2013
             {
                 if (deviceValueChangeQueue.ContainsKey("PortThree")) { deviceValueChangeQueue["PortThree"] = "!spo3" + ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#"; }
                 else { deviceValueChangeQueue.Add("PortThree", "!spo3" + ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#"); }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
             }
         }
 
@@ -572,6 +588,10 @@ namespace Configurator2013
             {
                 if (deviceValueChangeQueue.ContainsKey("SubDeviceID")) { deviceValueChangeQueue["SubDeviceID"] = "!ssi" + ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#"; }
                 else { deviceValueChangeQueue.Add("SubDeviceID", "!ssi" + ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#"); }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("SubDeviceID");
             }
         }
 
