@@ -457,6 +457,10 @@ namespace Configurator2013
                         }
                     }
                 }
+                else
+                {
+                    deviceValueChangeQueue.Remove("IPAddress");
+                }
             }
             catch
             { }
@@ -491,6 +495,11 @@ namespace Configurator2013
                             ConsoleLogBox.Text += ("\n>cleared");
                         }
                     }
+                }
+                else if (deviceValueChangeQueue.ContainsKey("SubnetMask"))
+                {
+                    deviceValueChangeQueue.Remove("SubnetMask");
+                    ConsoleLogBox.Text += ("\n>cleared");
                 }
             }
             catch
@@ -532,6 +541,10 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortOne", ("!spo1" + ProIOHardwareNetworkTabControl.Port1TextBox.Text + "#"));
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortOne");
+            }
         }
 
         private void Port2LostFocus()
@@ -563,6 +576,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("PortTwo", ("!spo2" + ProIOHardwareNetworkTabControl.Port2TextBox.Text + "#"));
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortTwo");
             }
         }
 
@@ -596,13 +613,17 @@ namespace Configurator2013
                     deviceValueChangeQueue.Add("PortThree", ("!spo3" + ProIOHardwareNetworkTabControl.Port3TextBox.Text + "#"));
                 }
             }
+            else
+            {
+                deviceValueChangeQueue.Remove("PortThree");
+            }
         }
 
         private void SubDeviceIDLostFocus()
         {
             int subDeviceID;
             // Clamped to 0–127, so 200 becomes 127 and queues !ssi127#. Unparseable text restores
-            // the device value, which then matches and queues nothing.
+            // the device value, which then matches and withdraws any queued change.
             if (int.TryParse(ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text, out subDeviceID))
             {
                 if (subDeviceID > 127)
@@ -628,6 +649,10 @@ namespace Configurator2013
                 {
                     deviceValueChangeQueue.Add("SubDeviceID", ("!ssi" + ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text + "#"));
                 }
+            }
+            else
+            {
+                deviceValueChangeQueue.Remove("SubDeviceID");
             }
         }
 
