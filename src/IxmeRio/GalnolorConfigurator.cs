@@ -391,7 +391,7 @@ namespace IxmeRio
 
             // Each datagram is read into a 1024-byte buffer. A longer reply is cut to its first
             // 1024 bytes.
-            mainSocket.BeginReceiveFrom(so.buffer, 0, 1024, 0, ref localep, new AsyncCallback(ReceiveData), so);
+            mainSocket.BeginReceiveFrom(so.buffer, 0, StateObject.BufferSize, 0, ref localep, new AsyncCallback(ReceiveData), so);
         }
 
         private void ReceiveData(IAsyncResult asyncResult)
@@ -548,7 +548,7 @@ namespace IxmeRio
             // The next receive is posted for every reply, listed or not, while scanningFlag is
             // set. After the timer clears the flag, no further receive is posted.
             if (scanningFlag)
-                s.BeginReceiveFrom(so.buffer, 0, 1024, 0, ref localep, new AsyncCallback(ReceiveData), so);
+                s.BeginReceiveFrom(so.buffer, 0, StateObject.BufferSize, 0, ref localep, new AsyncCallback(ReceiveData), so);
         }
 
         private void ScanningFinished(Object source, ElapsedEventArgs e)

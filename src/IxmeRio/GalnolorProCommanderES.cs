@@ -670,7 +670,7 @@ namespace IxmeRio
             deviceShowStatusSocket.BeginReceiveFrom(
                 recvState.buffer,
                 0,
-                1024,
+                StateObject.BufferSize,
                 SocketFlags.None,
                 ref senderEndPoint,
                 new AsyncCallback(ReceiveShowStatusData),
@@ -700,7 +700,7 @@ namespace IxmeRio
                 }
                 catch (SocketException)
                 {
-                    recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowStatusData), state);
+                    recvSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowStatusData), state);
                     return;
                 }
                 // A zero-byte datagram also ends the loop, because the receive is posted again
@@ -719,7 +719,7 @@ namespace IxmeRio
 
                     // The next receive is posted only after the current message is handled. The
                     // same StateObject and buffer are reused.
-                    recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowStatusData), state);
+                    recvSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowStatusData), state);
                 }
             }
 
@@ -738,7 +738,7 @@ namespace IxmeRio
             deviceShowInfoSocket.BeginReceiveFrom(
                 recvState.buffer,
                 0,
-                1024,
+                StateObject.BufferSize,
                 SocketFlags.None,
                 ref senderEndPoint,
                 new AsyncCallback(ReceiveShowInfoData),
@@ -764,7 +764,7 @@ namespace IxmeRio
                 }
                 catch (SocketException)
                 {
-                    recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowInfoData), state);
+                    recvSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowInfoData), state);
                     return;
                 }
                 if (numBytesRead > 0)
@@ -776,7 +776,7 @@ namespace IxmeRio
                         ProcessShowInfoMessage(strContent);
                     });
 
-                    recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowInfoData), state);
+                    recvSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveShowInfoData), state);
                 }
             }
         }
@@ -795,7 +795,7 @@ namespace IxmeRio
             deviceInputMonitorSocket.BeginReceiveFrom(
                 recvState.buffer,
                 0,
-                1024,
+                StateObject.BufferSize,
                 SocketFlags.None,
                 ref senderEndPoint,
                 new AsyncCallback(ReceiveInputMonitorData),
@@ -820,7 +820,7 @@ namespace IxmeRio
             }
             catch (SocketException)
             {
-                recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveInputMonitorData), state);
+                recvSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveInputMonitorData), state);
                 return;
             }
             if (numBytesRead > 0)
@@ -832,7 +832,7 @@ namespace IxmeRio
                     ProcessInputMonitorMessage(strContent);
                 });
 
-                recvSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveInputMonitorData), state);
+                recvSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref senderEndPoint, new AsyncCallback(ReceiveInputMonitorData), state);
             }
         }
         #endregion // UDP Input Monitor Sockets

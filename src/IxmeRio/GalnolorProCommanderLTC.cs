@@ -616,7 +616,7 @@ namespace IxmeRio
 
 			// Replies longer than the 1024-byte buffer are cut to 1024 bytes. The same StateObject
 			// buffer is reused for every receive on this socket.
-			deviceShowStatusSocket.BeginReceiveFrom(stateObj.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowStatusData, stateObj); 
+			deviceShowStatusSocket.BeginReceiveFrom(stateObj.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveShowStatusData, stateObj); 
 
 			// Attaching the handler does not start polling; showStatusTimer must still be enabled
 			// elsewhere.
@@ -642,7 +642,7 @@ namespace IxmeRio
 			    catch (SocketException)
 			    {
 			        // An unreachable reply fails only this receive, so listening continues.
-			        socket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowStatusData, state);
+			        socket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveShowStatusData, state);
 			        return;
 			    }
 			    // A zero-length datagram also ends the loop, because the re-arm happens only
@@ -661,7 +661,7 @@ namespace IxmeRio
 					}));
 			        
 			        // Start receiving again at the end of the call
-					socket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowStatusData, state);
+					socket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveShowStatusData, state);
 	    		}
 	    	}
 		}
@@ -675,7 +675,7 @@ namespace IxmeRio
 			var stateObj = new StateObject(); 
 			stateObj.workSocket = deviceShowInfoSocket;
 
-			deviceShowInfoSocket.BeginReceiveFrom(stateObj.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowInfoData, stateObj); 
+			deviceShowInfoSocket.BeginReceiveFrom(stateObj.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveShowInfoData, stateObj); 
 		}
 
 		private void ReceiveShowInfoData(IAsyncResult asyncResult) 
@@ -695,7 +695,7 @@ namespace IxmeRio
 			    catch (SocketException)
 			    {
 			        // An unreachable reply fails only this receive, so listening continues.
-			        socket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowInfoData, state);
+			        socket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveShowInfoData, state);
 			        return;
 			    }
 			    if (bytesRead > 0) 
@@ -709,7 +709,7 @@ namespace IxmeRio
 					}));
 			        
 			        // Start receiving again at the end of the call
-					socket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveShowInfoData, state);
+					socket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveShowInfoData, state);
 	    		}
 	    	}
 		}
@@ -723,7 +723,7 @@ namespace IxmeRio
 			var stateObj = new StateObject(); 
 			stateObj.workSocket = deviceInputMonitorSocket;
 
-			deviceInputMonitorSocket.BeginReceiveFrom(stateObj.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, stateObj); 
+			deviceInputMonitorSocket.BeginReceiveFrom(stateObj.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, stateObj); 
 		}
 		
 		private void ReceiveInputMonitorData(IAsyncResult asyncResult) 
@@ -743,7 +743,7 @@ namespace IxmeRio
 		    catch (SocketException)
 		    {
 		        // An unreachable reply fails only this receive, so listening continues.
-		        deviceInputMonitorSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, state);
+		        deviceInputMonitorSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, state);
 		        return;
 		    }
 		    if (bytesRead > 0) 
@@ -757,7 +757,7 @@ namespace IxmeRio
 				}));
 		        
 		        // Start receiving again at the end of the call
-				deviceInputMonitorSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, state); 
+				deviceInputMonitorSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveInputMonitorData, state); 
 			}
 		}
 
@@ -770,7 +770,7 @@ namespace IxmeRio
 			var stateObj = new StateObject(); 
 			stateObj.workSocket = deviceTimecodeSocket;
 
-			deviceTimecodeSocket.BeginReceiveFrom(stateObj.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveTimecodeData, stateObj); 
+			deviceTimecodeSocket.BeginReceiveFrom(stateObj.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveTimecodeData, stateObj); 
 			// Each call adds another Elapsed handler, so every call adds one more "!gtc#" send per
 			// tick.
 			timecodeCheckTimer.Elapsed += SendGetTimecodeCommand;
@@ -794,7 +794,7 @@ namespace IxmeRio
 		        // An unreachable reply fails only this receive, so listening continues.
 		        if (timecodeEnabled)
 		        {
-		            deviceTimecodeSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveTimecodeData, state);
+		            deviceTimecodeSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveTimecodeData, state);
 		        }
 		        return;
 		    }
@@ -814,7 +814,7 @@ namespace IxmeRio
 			    if (timecodeEnabled)
 			    { 
 			        // Start receiving again at the end of the call
-					deviceTimecodeSocket.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref endPoint, ReceiveTimecodeData, state); 
+					deviceTimecodeSocket.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref endPoint, ReceiveTimecodeData, state); 
 				}
 			}
 		}

@@ -919,7 +919,7 @@ namespace IxmeRio
             EndPoint ep = (EndPoint)ipEP;
             StateObject so = new StateObject();
             so.workSocket = deviceShowStatusSocket;
-            deviceShowStatusSocket.BeginReceiveFrom(so.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), so);
+            deviceShowStatusSocket.BeginReceiveFrom(so.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), so);
             // The timer is only subscribed here and not started. Each tick sends one "!gss#"
             // request from the status socket, once per second after someone starts the timer.
             showStatusTimer.Elapsed += new ElapsedEventHandler(SendGetShowStatusCommand);
@@ -943,7 +943,7 @@ namespace IxmeRio
                 }
                 catch (SocketException)
                 {
-                    sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), state);
+                    sock.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), state);
                     return;
                 }
                 // A zero-byte datagram ends the loop because BeginReceiveFrom is not called again.
@@ -961,7 +961,7 @@ namespace IxmeRio
                     // The receive is re-armed with the same state object, so one 1024-byte buffer
                     // serves every datagram on this socket. A datagram longer than 1024 bytes does
                     // not fit it.
-                    sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), state);
+                    sock.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowStatusData), state);
                 }
             }
         }
@@ -972,7 +972,7 @@ namespace IxmeRio
             EndPoint ep = (EndPoint)ipEP;
             StateObject so = new StateObject();
             so.workSocket = deviceShowInfoSocket;
-            deviceShowInfoSocket.BeginReceiveFrom(so.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), so);
+            deviceShowInfoSocket.BeginReceiveFrom(so.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), so);
         }
 
         private void ReceiveShowInfoData(IAsyncResult asyncResult)
@@ -991,7 +991,7 @@ namespace IxmeRio
                 }
                 catch (SocketException)
                 {
-                    sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), state);
+                    sock.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), state);
                     return;
                 }
                 if (bytesRead > 0)
@@ -1001,7 +1001,7 @@ namespace IxmeRio
 
                     Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { this.ProcessShowInfoMessage(str); }));
 
-                    sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), state);
+                    sock.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveShowInfoData), state);
                 }
             }
         }
@@ -1012,7 +1012,7 @@ namespace IxmeRio
             EndPoint ep = (EndPoint)ipEP;
             StateObject so = new StateObject();
             so.workSocket = deviceInputMonitorSocket;
-            deviceInputMonitorSocket.BeginReceiveFrom(so.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), so);
+            deviceInputMonitorSocket.BeginReceiveFrom(so.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), so);
         }
 
         private void ReceiveInputMonitorData(IAsyncResult asyncResult)
@@ -1031,7 +1031,7 @@ namespace IxmeRio
             }
             catch (SocketException)
             {
-                sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), state);
+                sock.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), state);
                 return;
             }
             if (bytesRead > 0)
@@ -1041,7 +1041,7 @@ namespace IxmeRio
 
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() => { this.ProcessInputMonitorMessage(str); }));
 
-                sock.BeginReceiveFrom(state.buffer, 0, 1024, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), state);
+                sock.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref ep, new AsyncCallback(ReceiveInputMonitorData), state);
             }
         }
 
