@@ -455,7 +455,7 @@ namespace IxmeRio
 
             anObject.workSocket = this.deviceShowStatusSocket;
             // Only one receive is outstanding at a time; each callback re-arms the next one.
-            deviceShowStatusSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), (object)anObject);
+            deviceShowStatusSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), anObject);
 
             // Elapsed is raised on a thread-pool thread, so SendGetShowStatusCommand runs off the
             // UI thread.
@@ -483,7 +483,7 @@ namespace IxmeRio
                 catch (SocketException)
                 {
                     // A reset reported for an earlier send does not end the receive loop.
-                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), (object)state);
+                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), state);
                     return;
                 }
                 if (fromLength > 0)
@@ -501,7 +501,7 @@ namespace IxmeRio
 
                     // Re-arming only happens after a datagram with data; a zero-length datagram
                     // ends this listening loop.
-                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), (object)state);
+                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowStatusData), state);
                 }
             }
         }
@@ -513,7 +513,7 @@ namespace IxmeRio
             StateObject anObject = new StateObject();
 
             anObject.workSocket = this.deviceShowInfoSocket;
-            deviceShowInfoSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), (object)anObject);
+            deviceShowInfoSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), anObject);
         }
 
         private void ReceiveShowInfoData(IAsyncResult asyncResult)
@@ -534,7 +534,7 @@ namespace IxmeRio
                 catch (SocketException)
                 {
                     // A reset reported for an earlier send does not end the receive loop.
-                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), (object)state);
+                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), state);
                     return;
                 }
                 if (fromLength > 0)
@@ -546,7 +546,7 @@ namespace IxmeRio
                         this.ProcessShowInfoMessage(strContent);
                     }));
 
-                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), (object)state);
+                    s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveShowInfoData), state);
                 }
             }
         }
@@ -559,7 +559,7 @@ namespace IxmeRio
             StateObject anObject = new StateObject();
 
             anObject.workSocket = this.deviceInputMonitorSocket;
-            deviceInputMonitorSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), (object)anObject);
+            deviceInputMonitorSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), anObject);
         }
 
         private void ReceiveInputMonitorData(IAsyncResult asyncResult)
@@ -580,7 +580,7 @@ namespace IxmeRio
             catch (SocketException)
             {
                 // A reset reported for an earlier send does not end the receive loop.
-                s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), (object)state);
+                s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), state);
                 return;
             }
             if (fromLength > 0)
@@ -592,7 +592,7 @@ namespace IxmeRio
                     this.ProcessInputMonitorMessage(strContent);
                 }));
 
-                s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), (object)state);
+                s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveInputMonitorData), state);
             }
         }
 
@@ -608,7 +608,7 @@ namespace IxmeRio
             StateObject anObject = new StateObject();
 
             anObject.workSocket = this.deviceTimecodeSocket;
-            deviceTimecodeSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), (object)anObject);
+            deviceTimecodeSocket.BeginReceiveFrom(anObject.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), anObject);
             this.timecodeCheckTimer.Elapsed += new ElapsedEventHandler(SendGetTimecodeCommand);
             this.timecodeCheckTimer.Enabled = true;
         }
@@ -629,7 +629,7 @@ namespace IxmeRio
             catch (SocketException)
             {
                 // A reset reported for an earlier send does not end the receive loop.
-                if (this.timecodeEnabled) { s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), (object)state); }
+                if (this.timecodeEnabled) { s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), state); }
                 return;
             }
             if (fromLength > 0)
@@ -644,7 +644,7 @@ namespace IxmeRio
                 // Receiving continues only while timecodeEnabled is true. After it is cleared, one
                 // more datagram is handled and then the loop ends, but the timer keeps sending
                 // queries.
-                if (this.timecodeEnabled) { s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), (object)state); }
+                if (this.timecodeEnabled) { s.BeginReceiveFrom(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, ref remoteEP, new AsyncCallback(ReceiveTimecodeData), state); }
             }
         }
         /// <summary>
