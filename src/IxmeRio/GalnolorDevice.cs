@@ -792,7 +792,7 @@ namespace IxmeRio
                         {
                             if (FirmwareUpdateReadALine != null)
                             {
-                                ((Action)delegate { Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[] { (countLines / totalLines) * 100 }); })();
+                                Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[] { (countLines / totalLines) * 100 });
                             }
 
                         }	
@@ -910,7 +910,7 @@ namespace IxmeRio
                             {
                                 if (FirmwareUpdateReadALine != null)
                                 {
-                                    ((Action)delegate { Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[] { (countLines / totalLines) * 100 }); })();
+                                    Application.Current.Dispatcher.Invoke(FirmwareUpdateReadALine, new Object[] { (countLines / totalLines) * 100 });
                                 }
 
                             }
