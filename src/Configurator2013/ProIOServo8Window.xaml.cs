@@ -570,14 +570,14 @@ namespace Configurator2013
 
         private void SubDeviceIDLostFocus()
         {
-            int port;
-            bool isInt = int.TryParse(ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text, out port);
+            int subDeviceID;
+            bool isInt = int.TryParse(ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text, out subDeviceID);
             if (isInt == true)
             {
-                // Sub-device ID is clamped to 0..127; the local is named port but holds the ID.
+                // Sub-device ID is clamped to 0..127.
                 // Example: "200" becomes "127" and queues "!ssi127#".
-                if (port > 127) { ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text = "127"; }
-                else if (port < 0) { ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text = "0"; }
+                if (subDeviceID > 127) { ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text = "127"; }
+                else if (subDeviceID < 0) { ProIOHardwareNetworkTabControl.SubDeviceIDTextBox.Text = "0"; }
             }
             else
             {
