@@ -28,8 +28,13 @@ namespace Configurator2013
             FileSendProgressBar.Value = 0;
             // Subscribe before starting the send so no progress report raised early is missed.
             galnolorDevice.FirmwareUpdateReadALine += new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
-            this.Closed += (sender, e) => galnolorDevice.FirmwareUpdateReadALine -= new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
+            this.Closed += new System.EventHandler(WindowClosed);
             galnolorDevice.InitiateFileSend(fileSendFileDialog);
+        }
+
+        private void WindowClosed(object sender, System.EventArgs e)
+        {
+            galnolorDevice.FirmwareUpdateReadALine -= new IxmeRio.GalnolorDevice.FirmwareUpdateReadALineHandler(UpdateProgressBar);
         }
 
 
