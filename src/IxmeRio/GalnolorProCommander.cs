@@ -802,11 +802,8 @@ namespace IxmeRio
             {
                 if (NewTimecodeMessageReceived != null)
                 {
-                    // Remove(0, 5) drops the three characters of "TC=" and the two after them, so
-                    // "TC=ab12" is passed on as "12". The length check above keeps Remove from
-                    // throwing, and a message of exactly five characters is passed on as an empty
-                    // string.
-                    string tempMessage = aMessage.Remove(0, 5);
+                    // Remove(0, 3) drops "TC=", so "TC=01:02:03:04" is passed on as "01:02:03:04".
+                    string tempMessage = aMessage.Remove(0, 3);
                     NewTimecodeMessageReceived(tempMessage);
                 }
             }

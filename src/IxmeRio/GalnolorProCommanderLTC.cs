@@ -893,9 +893,9 @@ namespace IxmeRio
 			{
 				if (NewTimecodeMessageReceived != null)
 				{
-					// Drops the first five characters, which is the three-character "TC=" prefix
-					// plus two more. For example, "TC=AB12:34" becomes "12:34".
-					string trimmedMessage = aMessage.Remove(0, 5);
+					// Drops the three-character "TC=" prefix. For example, "TC=01:02:03:04"
+					// becomes "01:02:03:04".
+					string trimmedMessage = aMessage.Remove(0, 3);
 					NewTimecodeMessageReceived(trimmedMessage);
 				}
 			}

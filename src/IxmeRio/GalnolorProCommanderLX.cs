@@ -1115,9 +1115,8 @@ namespace IxmeRio
             {
                 if (this.NewTimecodeMessageReceived != null)
                 {
-                    // Drops the first five characters, not just the three of "TC="; a message of
-                    // fewer than five characters throws ArgumentOutOfRangeException here.
-                    string newMsg = aMessage.Remove(0, 5);
+                    // Drops the three characters of "TC=".
+                    string newMsg = aMessage.Remove(0, 3);
                     this.NewTimecodeMessageReceived(newMsg);
                 }
             }

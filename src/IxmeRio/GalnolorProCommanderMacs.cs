@@ -853,10 +853,9 @@ namespace IxmeRio {
         private void ProcessTimecodeMessage(String aMessage) {
             if (aMessage.StartsWith("TC=") && aMessage.Length >= 5) {
                 if (NewTimecodeMessageReceived!=null) {
-                    // Drops the first five characters, not just the three of "TC=", so the two
-                    // characters after the '=' are discarded too. The length check above keeps
-                    // shorter messages such as "TC=1" from making Remove throw.
-                    String timecode = aMessage.Remove(0, 5);
+                    // Drops the three characters of "TC=", so "TC=01:02:03:04" is passed on as
+                    // "01:02:03:04".
+                    String timecode = aMessage.Remove(0, 3);
                     NewTimecodeMessageReceived(timecode);
                 }
             }

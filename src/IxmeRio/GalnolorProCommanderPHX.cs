@@ -725,9 +725,9 @@ namespace IxmeRio
             {
                 if (this.NewTimecodeMessageReceived != null)
                 {
-                    // Five characters are removed, which is the three of "TC=" plus the next two.
-                    // For example, "TC=01:02:03:04" is passed on as ":02:03:04".
-                    string time = aMessage.Remove(0, 5);
+                    // The three characters of "TC=" are removed. For example, "TC=01:02:03:04" is
+                    // passed on as "01:02:03:04".
+                    string time = aMessage.Remove(0, 3);
                     this.NewTimecodeMessageReceived(time);
                 }
             }

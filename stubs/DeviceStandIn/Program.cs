@@ -283,9 +283,8 @@ namespace DeviceStandIn
             }
             else if (command == "gtc")
             {
-                // The readers drop the first five characters and show the rest as it is, so no
-                // line end follows.
-                SendText("TC=  " + Timecode(), sender);
+                // The readers drop "TC=" and show the rest as it is, so no line end follows.
+                SendText("TC=" + Timecode(), sender);
             }
             else if (command == "gva")
             {

@@ -75,6 +75,28 @@ namespace Configurator2013.Tests
             Assert.Equal(1, device.SerialPort3BaudRateIndex);
         }
 
+        [Theory]
+        [InlineData(typeof(GalnolorProCommander))]
+        [InlineData(typeof(GalnolorProCommanderLTC))]
+        [InlineData(typeof(GalnolorProCommanderLX))]
+        [InlineData(typeof(GalnolorProCommanderMacs))]
+        [InlineData(typeof(GalnolorProCommanderPHX))]
+        public void TimecodeReplyIsPassedOnWithItsHours(System.Type deviceType)
+        {
+            // The timecode listener hands each datagram to ProcessTimecodeMessage through the WPF
+            // dispatcher, so the method is called here directly.
+            object device = RuntimeHelpers.GetUninitializedObject(deviceType);
+            string shown = null;
+            System.Action<string> show = message => shown = message;
+            System.Reflection.EventInfo timecodeEvent = deviceType.GetEvent("NewTimecodeMessageReceived");
+            timecodeEvent.AddEventHandler(device, System.Delegate.CreateDelegate(timecodeEvent.EventHandlerType, show.Target, show.Method));
+
+            deviceType.GetMethod("ProcessTimecodeMessage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(device, new object[] { "TC=01:02:03:04" });
+
+            Assert.Equal("01:02:03:04", shown);
+        }
+
         [Fact]
         public void IsIPv4AcceptsOnlyFourPlainOctets()
         {
