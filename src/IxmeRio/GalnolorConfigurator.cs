@@ -45,6 +45,11 @@ namespace IxmeRio
         private Dictionary<string, GalnolorDevice> myDevices = new Dictionary<string, GalnolorDevice>();
         public Dictionary<string, GalnolorDevice> MyDevices { get { return myDevices; } }
 
+        /// <summary>
+        /// The ports opened by the serial scan. ScanningFinished closes those that no device took.
+        /// </summary>
+        private List<SafeSerialPort> serialScanPorts = new List<SafeSerialPort>();
+
         public GalnolorConfigurator()
         {
             // The socket is bound to port 0, so the OS picks a free local port. Every query goes
@@ -179,12 +184,13 @@ namespace IxmeRio
                 try
                 {
                     SafeSerialPort mySerialPort = new SafeSerialPort(port);
+                    serialScanPorts.Add(mySerialPort);
                     mySerialPort.DataReceived += new SerialDataReceivedEventHandler(SerialScanDataReceived);
                     mySerialPort.ErrorReceived += new SerialErrorReceivedEventHandler(SerialErrorReceived);
 
                     // The port is opened and queried only if it is not already open. The reply
                     // arrives later through SerialScanDataReceived, and the port stays open until
-                    // then.
+                    // then, or until the scan ends.
                     if (!mySerialPort.IsOpen)
                     {
                         mySerialPort.Open();
@@ -212,8 +218,16 @@ namespace IxmeRio
         {
             SafeSerialPort ssPort = (SafeSerialPort)sender;
             // ReadLine blocks until a newline arrives, so each check below sees one full reply
-            // line.
-            var line = ssPort.ReadLine();
+            // line. It throws when the scan's end closes the port first, and that port is done.
+            string line;
+            try
+            {
+                line = ssPort.ReadLine();
+            }
+            catch (Exception)
+            {
+                return;
+            }
 
             if (!myDevices.ContainsKey(ssPort.PortName))
             {
@@ -565,6 +579,18 @@ namespace IxmeRio
                 s1.Value.SendMessage("!gms#");
                 s1.Value.SendMessage("!?#");
             }
+
+            // Serial ports that no device took are closed, so they are free for the next scan.
+            foreach (SafeSerialPort scanPort in serialScanPorts)
+            {
+                if (!myDevices.Values.Any(device => device.DeviceSerialPort == scanPort))
+                {
+                    scanPort.DataReceived -= SerialScanDataReceived;
+                    scanPort.Close();
+                    scanPort.Dispose();
+                }
+            }
+            serialScanPorts.Clear();
 
             // Datagrams still queued after the scan window are read and discarded, so later
             // receives don't see stale scan replies.
